@@ -1,0 +1,9 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationAssessmentOutcome
+{
+    Recommended,
+    RecommendedWithConditions,
+    ClarificationRequired,
+    NotRecommended
+}

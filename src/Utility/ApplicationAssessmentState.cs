@@ -1,0 +1,10 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationAssessmentState
+{
+    Pending,
+    InProgress,
+    Submitted,
+    ClarificationRequested,
+    Cancelled
+}

@@ -1,0 +1,10 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationInternalFollowUpState
+{
+    Open,
+    InformationReceived,
+    Accepted,
+    Insufficient,
+    Cancelled
+}

@@ -1,0 +1,10 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationInternalWorkflowStage
+{
+    Intake,
+    AssessmentPlanning,
+    TechnicalAssessment,
+    Recommendation,
+    SicDecision
+}

@@ -1,0 +1,9 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationResearchRecommendationOutcome
+{
+    Proceed,
+    ProceedWithConditions,
+    NeedsInformation,
+    DoNotProceed
+}

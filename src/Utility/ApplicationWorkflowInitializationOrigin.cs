@@ -1,0 +1,8 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationWorkflowInitializationOrigin
+{
+    NewSubmission,
+    MigratedLegacyAssignment,
+    NeedsReview,
+}

@@ -1,0 +1,9 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationWorkflowTaskState
+{
+    Open,
+    Completed,
+    Cancelled,
+    Waiting,
+}

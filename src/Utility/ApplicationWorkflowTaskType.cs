@@ -1,0 +1,13 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApplicationWorkflowTaskType
+{
+    Intake,
+    Planning,
+    Assessment,
+    ResolveQuestion,
+    Consolidate,
+    SicDecision,
+    CoordinateInformation,
+    ReviewInformation,
+}

@@ -1,0 +1,7 @@
+namespace CertAdmin.Domain.Utility;
+
+public enum ApprovalStatusId
+{
+    Valid = 1,
+    Revoked = 2,
+}

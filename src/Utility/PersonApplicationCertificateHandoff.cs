@@ -1,0 +1,10 @@
+using System.Text.Json.Serialization;
+
+namespace CertAdmin.Domain.Utility;
+
+[JsonConverter(typeof(JsonStringEnumConverter))]
+public enum PersonApplicationCertificateHandoff
+{
+    NewCertificate,
+    ExistingCertificate,
+}

@@ -1,0 +1,11 @@
+using System.Text.Json.Serialization;
+
+namespace CertAdmin.Domain.Utility;
+
+[JsonConverter(typeof(JsonStringEnumConverter))]
+public enum RenewalIntent
+{
+    PendingResponse,
+    WillRenew,
+    WillNotRenew,
+}
