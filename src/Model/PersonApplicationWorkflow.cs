@@ -78,7 +78,10 @@ public class PersonApplicationWorkflow
             IntakeNotificationState = initialization.IntakeNotificationState,
             IntakeNotificationUpdatedAt = initializedAt,
         };
-        workflow.SetBilling(initialization.Billing);
+        if (initialization.Billing is not null)
+        {
+            workflow.SetBilling(initialization.Billing);
+        }
         workflow.Events.Add(new PersonApplicationWorkflowEvent
         {
             ApplicationSubmissionId = applicationSubmissionId,
@@ -109,7 +112,7 @@ public class PersonApplicationWorkflow
         string? detail,
         DateTime at)
     {
-        if (IntakeNotificationState is PersonApplicationIntakeNotificationState.NotRequired or PersonApplicationIntakeNotificationState.Staged)
+        if (IntakeNotificationState is PersonApplicationIntakeNotificationState.NotApplicable or PersonApplicationIntakeNotificationState.Staged)
         {
             throw new ApplicationWorkflowException("The intake notification has already been settled.");
         }

@@ -31,6 +31,16 @@ public class PersonApplicationWorkflowEvent
         = new List<PersonApplicationWorkflowEventChange>();
 }
 
+public class PersonApplicationWorkflowEventChange
+{
+    public long Id { get; set; }
+    public long WorkflowEventId { get; set; }
+    public PersonApplicationWorkflowEvent WorkflowEvent { get; set; } = null!;
+    public string Field { get; set; } = null!;
+    public string? OldValue { get; set; }
+    public string? NewValue { get; set; }
+}
+
 public class PersonApplicationCommandReceipt
 {
     public long Id { get; set; }

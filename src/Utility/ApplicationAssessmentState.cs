@@ -6,5 +6,8 @@ public enum ApplicationAssessmentState
     InProgress,
     Submitted,
     ClarificationRequested,
-    Cancelled
+    Cancelled,
+    Assigned,
+    Accepted,
+    Cleared
 }

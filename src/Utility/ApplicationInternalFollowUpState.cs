@@ -6,5 +6,7 @@ public enum ApplicationInternalFollowUpState
     InformationReceived,
     Accepted,
     Insufficient,
-    Cancelled
+    Cancelled,
+    Requested,
+    Sent
 }

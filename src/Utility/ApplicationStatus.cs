@@ -8,5 +8,7 @@ public enum ApplicationStatus
     Received,
     UnderReview,
     TransferredToCertAdmin,
-    Rejected
+    Rejected,
+    Approved,
+    Closed
 }
