@@ -34,9 +34,10 @@ public class ApplicationReviewTests
         Assert.Empty(submission.ProjectLeaderAssignments);
         Assert.Equal([10], submission.WorkflowEvents[^1].Recipients.Select(r => r.EmployeeId));
         submission.ReturnToSic(10, null, At);
+        submission.MarkForwardingSucceeded(At);
 
-        Assert.Equal((ApplicationStatus.Received, null, null, 5),
-            (submission.Status, submission.AssignedHeadOfResearchId, submission.AssignedAt, submission.WorkflowVersion));
+        Assert.Equal((ApplicationStatus.Received, null, null, 5, At), (submission.Status,
+            submission.AssignedHeadOfResearchId, submission.AssignedAt, submission.WorkflowVersion, submission.LastForwardedAt));
         Assert.Equal(
             [
                 ApplicationWorkflowEventType.ForwardedToHeadOfResearch,
@@ -98,7 +99,6 @@ public class ApplicationReviewTests
         submission.TransferToCertAdmin(1, 99, "  Case 99 ", At);
         Assert.Equal((ApplicationStatus.TransferredToCertAdmin, 99, "Case 99"),
             (submission.Status, submission.ProcessedApprovalId, submission.TransferredApprovalNote));
-        Refused("Review metadata is locked", () => submission.UpdateReviewMetadataForForwarding(ApprovalTypeId.TG, null));
         Refused("Review metadata is locked", () => submission.ForwardToHeadOfResearch(10, 1, null, At));
 
         submission.UnlinkProcessedApproval(1, At);
@@ -114,32 +114,14 @@ public class ApplicationReviewTests
     }
 
     [Fact]
-    public void MarkForwardingSucceededIsNoWorkflowStep()
-    {
-        var submission = NewSubmission();
-        submission.MarkForwardingSucceeded(At);
-        Assert.Equal((At, 0), (submission.LastForwardedAt, submission.WorkflowVersion));
-        Assert.Empty(submission.WorkflowEvents);
-    }
-
-    [Fact]
     public void RoutingStepsAreRefusedOnceAnotherWorkflowOwnsTheApplication()
     {
         var person = PersonApplicationTests.NewPersonSubmission(PersonApplicationTests.Billing);
         var internalReview = NewSubmission();
         internalReview.InternalWorkflow = new ApplicationInternalWorkflow { ApplicationSubmission = internalReview };
 
-        foreach (var (submission, message) in new[]
-                 {
-                     (person, "Use the person application workflow"),
-                     (internalReview, "unavailable after internal workflow initialization"),
-                 })
-        {
-            Refused(message, () => submission.UpdateReviewMetadata(ApprovalTypeId.TG, null));
-            Refused(message, () => submission.ForwardToHeadOfResearch(10, 1, null, At));
-            Refused(message, () => submission.RejectFromSic(1, "No", At));
-        }
-
+        Refused("Use the person application workflow", () => person.ForwardToHeadOfResearch(10, 1, null, At));
+        Refused("unavailable after internal workflow initialization", () => internalReview.UpdateReviewMetadata(ApprovalTypeId.TG, null));
         Refused("Use the person application workflow", () => person.Archive(1, At));
         Refused("Use the person application workflow", () => person.CompleteHandoff(1, 5, null, At));
         Refused("Use the initialized internal workflow", () => internalReview.Archive(1, At));

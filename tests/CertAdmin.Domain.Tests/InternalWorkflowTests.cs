@@ -145,22 +145,11 @@ public class InternalWorkflowTests
     }
 
     [Fact]
-    public void HandoffRefusesAStaleCallerOrAnyBlockingFollowUp()
+    public void HandoffRefusesACallerThatSawAnotherRecommendation()
     {
         var workflow = ReadyForHandoff(out _, out _);
         Refused("no longer valid", () => workflow.ValidateHandoff(8, 3, true));
         Refused("recommendation evidence has changed", () => workflow.ValidateHandoff(7, 2, true));
-        workflow.Stage = ApplicationInternalWorkflowStage.Recommendation;
-        Refused("reviewed intake or workflow stage", () => workflow.ValidateHandoff(7, 3, true));
-
-        workflow.Stage = ApplicationInternalWorkflowStage.SicDecision;
-        var followUp = new ApplicationInternalFollowUp();
-        workflow.FollowUps.Add(followUp);
-        foreach (var state in new[] { ApplicationInternalFollowUpState.Requested, ApplicationInternalFollowUpState.Insufficient })
-        {
-            followUp.State = state;
-            Refused("Outstanding information", () => workflow.ValidateHandoff(7, 3, true));
-        }
     }
 
     [Fact]

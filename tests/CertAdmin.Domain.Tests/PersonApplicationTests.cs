@@ -1,6 +1,7 @@
 using CertAdmin.Domain.Model;
 using CertAdmin.Domain.Utility;
 using static CertAdmin.Domain.Tests.ApplicationReviewTests;
+using EventType = CertAdmin.Domain.Utility.PersonApplicationWorkflowEventType;
 
 namespace CertAdmin.Domain.Tests;
 
@@ -36,7 +37,7 @@ public class PersonApplicationTests
         var approved = submission.ApprovePersonApplication(5, 4711, PersonApplicationCertificateHandoff.NewCertificate, " New ", At);
         Assert.Equal((ApplicationStatus.TransferredToCertAdmin, 4711, "New"),
             (submission.Status, submission.ProcessedApprovalId, submission.TransferredApprovalNote));
-        Assert.Equal((PersonApplicationWorkflowEventType.Approved, 4711, 2),
+        Assert.Equal((EventType.Approved, 4711, 2),
             (approved.EventType, approved.PersonApprovalId, approved.WorkflowVersion));
         Assert.Equal(PersonApplicationStage.AwaitingInvoicing, workflow.Stage);
 
@@ -55,11 +56,8 @@ public class PersonApplicationTests
 
         Assert.Equal((PersonApplicationStage.Completed, 6, 4711), (workflow.Stage, workflow.PublicationConfirmedByEmployeeId, confirmed.PersonApprovalId));
         Assert.Equal(
-            [
-                PersonApplicationWorkflowEventType.Initialized, PersonApplicationWorkflowEventType.Approved,
-                PersonApplicationWorkflowEventType.InvoicingChecksUpdated, PersonApplicationWorkflowEventType.InvoicingChecksUpdated,
-                PersonApplicationWorkflowEventType.SentToPublication, PersonApplicationWorkflowEventType.PublicationConfirmed,
-            ],
+            [EventType.Initialized, EventType.Approved, EventType.InvoicingChecksUpdated, EventType.InvoicingChecksUpdated,
+                EventType.SentToPublication, EventType.PublicationConfirmed],
             workflow.Events.Select(e => e.EventType));
         Refused("Only applications awaiting publication", () => submission.ConfirmPersonApplicationPublication(6, At));
     }
@@ -91,13 +89,10 @@ public class PersonApplicationTests
     [Fact]
     public void InitializesOnlyPersonApplicationsAndOnlyOnce()
     {
-        Refused("Only person applications", () => NewSubmission().InitializePersonWorkflow(
-            new PersonApplicationWorkflowInitialization(PersonApplicationStage.Received, PersonApplicationInitializationOrigin.NewSubmission,
-                null, null, null, null, Billing, PersonApplicationIntakeNotificationState.Pending, 0), At));
-        var submission = NewPersonSubmission(Billing);
-        Refused("already initialized", () => submission.InitializePersonWorkflow(
-            new PersonApplicationWorkflowInitialization(PersonApplicationStage.Received, PersonApplicationInitializationOrigin.NewSubmission,
-                null, null, null, null, Billing, PersonApplicationIntakeNotificationState.Pending, 0), At));
+        var initialization = new PersonApplicationWorkflowInitialization(PersonApplicationStage.Received,
+            PersonApplicationInitializationOrigin.NewSubmission, null, null, null, null, Billing, PersonApplicationIntakeNotificationState.Pending, 0);
+        Refused("Only person applications", () => NewSubmission().InitializePersonWorkflow(initialization, At));
+        Refused("already initialized", () => NewPersonSubmission(Billing).InitializePersonWorkflow(initialization, At));
         Refused("person workflow is not initialized", () => NewSubmission(ApprovalTypeId.Person).ConfirmPersonApplicationPublication(1, At));
     }
 
@@ -130,7 +125,7 @@ public class PersonApplicationTests
 
         Assert.Equal((ApplicationStatus.Rejected, "Missing exam", PersonApplicationStage.Rejected),
             (submission.Status, submission.RejectionReason, submission.PersonWorkflow!.Stage));
-        Assert.Equal(PersonApplicationWorkflowEventType.Rejected, rejected.EventType);
+        Assert.Equal(EventType.Rejected, rejected.EventType);
         Refused("Only received applications can be approved", () =>
             submission.ApprovePersonApplication(5, 1, PersonApplicationCertificateHandoff.NewCertificate, null, At));
         Refused("Invoicing checks can be recorded only", () => submission.RecordPersonApplicationInvoicingChecks(5, true, true, At));
@@ -151,7 +146,7 @@ public class PersonApplicationTests
         Refused("does not match", () => submission.ResolvePersonApplicationMigration(5, PersonApplicationStage.Rejected, "Done", At));
 
         var resolved = submission.ResolvePersonApplicationMigration(5, PersonApplicationStage.Received, " Checked ", At);
-        Assert.Equal((PersonApplicationWorkflowEventType.MigrationResolved, "Checked"), (resolved.EventType, resolved.Comment));
+        Assert.Equal((EventType.MigrationResolved, "Checked"), (resolved.EventType, resolved.Comment));
         Assert.False(submission.PersonWorkflow.RequiresMigrationReview);
         submission.ApprovePersonApplication(5, 1, PersonApplicationCertificateHandoff.NewCertificate, null, At);
         Refused("does not require migration review", () =>
