@@ -371,7 +371,7 @@ public class ApplicationSubmission
     {
         EnsureNoPersonWorkflow();
         if (Status is ApplicationStatus.UnderReview or ApplicationStatus.Rejected
-            || ArchivedAt.HasValue)
+            || ArchivedAt.HasValue || ProcessedApprovalId.HasValue)
             throw new ApplicationWorkflowException("The application cannot be handed off in its current state.");
 
         Status = ApplicationStatus.TransferredToCertAdmin;
@@ -432,10 +432,13 @@ public class ApplicationSubmission
         EnsureNoPersonWorkflow();
         if (InternalWorkflow is not null)
             throw new ApplicationWorkflowException("Use the initialized internal workflow for this action.");
-        ArchivedAt = null;
-        ArchivedByEmployeeId = null;
-        AddWorkflowEvent(ApplicationWorkflowEventType.Restored, employeeId, ApplicationWorkflowTargetRole.Sic, null, restoredAt, []);
-        AdvanceWorkflow();
+        if (ArchivedAt.HasValue)
+        {
+            ArchivedAt = null;
+            ArchivedByEmployeeId = null;
+            AddWorkflowEvent(ApplicationWorkflowEventType.Restored, employeeId, ApplicationWorkflowTargetRole.Sic, null, restoredAt, []);
+            AdvanceWorkflow();
+        }
     }
 
     private void EnsureReviewMetadataIsUnlocked()

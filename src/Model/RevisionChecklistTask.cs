@@ -67,7 +67,8 @@ public class RevisionChecklistTask
         foreach (var task in tasks)
         {
             task.IsActive = false;
-            if (activeTask is null && task.AssignedTo == assignee && !task.IsCompletedByApprovals())
+            if (activeTask is null && task.AssignedTo == assignee && !task.IsNotRelevant &&
+                task.CompletedAt is null && !task.IsCompletedByApprovals())
             {
                 activeTask = task;
             }

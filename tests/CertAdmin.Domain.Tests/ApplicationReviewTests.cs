@@ -133,6 +133,7 @@ public class ApplicationReviewTests
     {
         var submission = NewSubmission();
         submission.CompleteHandoff(4, 77, " Approved ", At);
+        Refused("cannot be handed off", () => submission.CompleteHandoff(4, 78, null, At));
 
         Assert.Equal((ApplicationStatus.TransferredToCertAdmin, 77, "Approved", 1),
             (submission.Status, submission.ProcessedApprovalId, submission.TransferredApprovalNote, submission.WorkflowVersion));
