@@ -1,3 +1,5 @@
+using CertAdmin.Domain.Utility;
+
 namespace CertAdmin.Domain.Model;
 
 public readonly record struct ProductApprovalStatusPropagation(
@@ -25,6 +27,6 @@ public readonly record struct ProductApprovalStatusPropagation(
             NewStatusId: requestedStatusId ?? currentStatusId,
             NewUnderRevision: requestedUnderRevision,
             ShouldPropagateStatus: currentStatusId != (requestedStatusId ?? currentStatusId)
-                && (requestedStatusId ?? currentStatusId) != 1,
+                && (requestedStatusId ?? currentStatusId) != ApprovalStatusRules.ValidStatusId,
             UnderRevisionChanged: currentUnderRevision != requestedUnderRevision);
 }
