@@ -6,18 +6,9 @@ public class FollowUpTests
 {
     private static readonly DateTime Today = new(2026, 5, 4);
 
-    private static List<DateTime> Plan(int frequency, int interval, int year, int frequencyId = 2, int issuedYear = 2024)
-    {
-        var approval = new ProductApproval
-        {
-            IssuedDate = issuedYear == 0 ? null : new DateTime(issuedYear, 3, 1),
-            InspectionFrequencyId = frequencyId,
-            InspectionFrequency = new FollowUpFrequency { Id = frequencyId, Frequency = frequency, Interval = interval },
-        };
-        var inspection = approval.InspectionFrequency;
-        return FollowUp.GetPlannedDates(approval.InspectionFrequencyId, inspection.Frequency, inspection.Interval, approval.IssuedDate, year)
+    private static List<DateTime> Plan(int frequency, int interval, int year, int frequencyId = 2, int issuedYear = 2024) =>
+        FollowUp.GetPlannedDates(frequencyId, frequency, interval, issuedYear == 0 ? null : new DateTime(issuedYear, 3, 1), year)
             .ToList();
-    }
 
     [Fact]
     public void PlansFollowUpsFromTheInspectionFrequency()
